@@ -117,7 +117,7 @@ namespace LINQtoXML_Zajęcia
 
 		private void button_Click(object sender, RoutedEventArgs e)
 		{
-			var xml = XDocument.Load("http://www.nbp.pl/kursy/xml/LastC.xml");
+			var xml = XDocument.Load(Properties.Settings.Default.AdresKursówWalut);
 			TreeViewItem węzełGłówny = new TreeViewItem { Header = xml.Root.Name.LocalName, IsExpanded = true };
 			treeView.Items.Add(węzełGłówny);
 			treeView.BeginInit();
@@ -156,7 +156,7 @@ namespace LINQtoXML_Zajęcia
 
 		private void button2_Click(object sender, RoutedEventArgs e)
 		{
-			var dokument = XDocument.Load("http://www.nbp.pl/kursy/xml/LastC.xml");
+			var dokument = XDocument.Load(Properties.Settings.Default.AdresKursówWalut);
 			IEnumerable<XElement> pozycje = dokument.Descendants("pozycja");
 
 			MessageBox.Show("Liczba pozycji: " + pozycje.Count());

@@ -12,5 +12,14 @@ namespace LINQtoXML_Zajęcia.Properties {
                 return defaultInstance;
             }
         }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("https://static.nbp.pl/dane/kursy/xml/LastC.xml")]
+        public string AdresKursówWalut {
+            get {
+                return ((string)(this["AdresKursówWalut"]));
+            }
+        }
     }
 }
