@@ -81,9 +81,9 @@ namespace LINQtoXML_Zajęcia
 				MessageBox.Show("Pierwsze uruchomienie programu", this.Title, MessageBoxButton.OK, MessageBoxImage.Information);
 				return;
 			}
-			XDocument dokumentXml = XDocument.Load(ścieżkaPliku);
 			try
 			{
+				XDocument dokumentXml = XDocument.Load(ścieżkaPliku);
 				// Odczyt ustawień okna z pliku XML
 				this.Title = dokumentXml.Root.Element("okno").Attribute("nazwa").Value;
 				this.Left = double.Parse(dokumentXml.Root.Element("okno").Element("pozycja").Element("X").Value, CultureInfo.InvariantCulture);
@@ -117,7 +117,16 @@ namespace LINQtoXML_Zajęcia
 
 		private void button_Click(object sender, RoutedEventArgs e)
 		{
-			var xml = XDocument.Load(Properties.Settings.Default.AdresKursówWalut);
+			XDocument xml;
+			try
+			{
+				xml = XDocument.Load(Properties.Settings.Default.AdresKursówWalut);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Stop);
+				return;
+			}
 			TreeViewItem węzełGłówny = new TreeViewItem { Header = xml.Root.Name.LocalName, IsExpanded = true };
 			treeView.Items.Add(węzełGłówny);
 			treeView.BeginInit();
@@ -156,7 +165,16 @@ namespace LINQtoXML_Zajęcia
 
 		private void button2_Click(object sender, RoutedEventArgs e)
 		{
-			var dokument = XDocument.Load(Properties.Settings.Default.AdresKursówWalut);
+			XDocument dokument;
+			try
+			{
+				dokument = XDocument.Load(Properties.Settings.Default.AdresKursówWalut);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, this.Title, MessageBoxButton.OK, MessageBoxImage.Stop);
+				return;
+			}
 			IEnumerable<XElement> pozycje = dokument.Descendants("pozycja");
 
 			MessageBox.Show("Liczba pozycji: " + pozycje.Count());
