@@ -151,7 +151,7 @@ namespace LINQtoXML_Zajęcia
 				new XDeclaration("1.0", "UTF-8", "yes"),
 				new XComment("listaOsób"),
 				new XElement("kolekcja",
-					from Osoba osoba in listaOsób
+					from osoba in listaOsób
 					select new XElement("Osoba",
 						new XElement("ID", osoba.Id),
 						new XElement("Imię", osoba.Imię),
